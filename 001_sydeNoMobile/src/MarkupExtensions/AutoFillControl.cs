@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace sydeNo.Mobile.MarkupExtensions
+{
+    public class AutoFillControl : Entry
+    {
+        public AutoFillControl()
+        {
+        }
+    }
+}

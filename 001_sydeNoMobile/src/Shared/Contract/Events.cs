@@ -1,0 +1,8 @@
+namespace sydeNo.Mobile.Shared.Contract
+{
+    public enum Events
+    {
+        SmsRecieved,
+        LoadCurrentOrders
+    }
+}

@@ -1,0 +1,7 @@
+namespace sydeNo.Mobile.Shared.Contract
+{
+    public interface IListenToSmsRetriever
+    {
+        void ListenToSmsRetriever();
+    }
+}
