@@ -28,7 +28,7 @@ namespace sydeNo.Mobile.Services
                 otpDto.AppHashKey = CommonServices.GetAppHashKey();
             }
 
-            _httpClient.BaseAddress = new Uri("https://identity-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? "https://identity-api.example/");
             var content = new StringContent(JsonConvert.SerializeObject(otpDto),
               System.Text.Encoding.UTF8, "application/json");
 
@@ -51,7 +51,7 @@ namespace sydeNo.Mobile.Services
 
         public async Task<UserData> VerifyMobileAndOtp(OtpDto otpDto)
         {
-            _httpClient.BaseAddress = new Uri("https://identity-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? "https://identity-api.example/");
             var content = new StringContent(JsonConvert.SerializeObject(otpDto),
               System.Text.Encoding.UTF8, "application/json");
             var res = await _httpClient.PostAsync("api/Auth/VerifyMobileAndOtp", content);
@@ -73,7 +73,7 @@ namespace sydeNo.Mobile.Services
 
         public async Task<BlobDataDto> UploadToBlob(MediaFile mediaFile)
         {
-            _httpClient.BaseAddress = new Uri("https://identity-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? "https://identity-api.example/");
 
             var content = new MultipartFormDataContent();
             content.Add(new StreamContent(mediaFile.GetStream()), "\"file\"", "\"" + mediaFile.Path + "\"");
@@ -98,7 +98,7 @@ namespace sydeNo.Mobile.Services
 
         public async Task RegisterShopKeeper(ShopDetailsDto shopDetailsDto)
         {
-            _httpClient.BaseAddress = new Uri("https://identity-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? "https://identity-api.example/");
             var content = new StringContent(JsonConvert.SerializeObject(shopDetailsDto),
               System.Text.Encoding.UTF8, "application/json");
 
@@ -120,7 +120,7 @@ namespace sydeNo.Mobile.Services
 
         public async Task<UpdateShopDetailsLimitedMessage> GetLimitedShopDetailsByStoreId(long StoreId)
         {
-            _httpClient.BaseAddress = new Uri("https://identity-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? "https://identity-api.example/");
             var res = await _httpClient.GetAsync("api/Auth/GetLimitedShopDetailsByStoreId?StoreId=" + StoreId);
             if (res.IsSuccessStatusCode)
             {
@@ -139,7 +139,7 @@ namespace sydeNo.Mobile.Services
 
         public async Task UpdateShopDetailsLimited(UpdateShopDetailsLimitedMessage updateShopDetailsLimitedMessage)
         {
-            _httpClient.BaseAddress = new Uri("https://identity-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? "https://identity-api.example/");
             var content = new StringContent(JsonConvert.SerializeObject(updateShopDetailsLimitedMessage),
               System.Text.Encoding.UTF8, "application/json");
 
@@ -161,7 +161,7 @@ namespace sydeNo.Mobile.Services
 
         public async Task<string> GetShopImageUrl(long StoreId)
         {
-            _httpClient.BaseAddress = new Uri("https://identity-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? "https://identity-api.example/");
             var content = await _httpClient.GetAsync("api/Auth/GetStoreImageUrlByStoreId?StoreId=" + StoreId);
 
             if (content.IsSuccessStatusCode)

@@ -23,7 +23,7 @@ namespace sydeNo.Mobile.Services
 
         public async Task<List<CurrentOrdersLimitedDto>> GetCurrentOrdersLimited(long StoreId)
         {
-            _httpClient.BaseAddress = new Uri(" https://orders-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? " https://orders-api.example/");
             var res = await _httpClient.GetAsync("api/OrderShopKeepers/GetCurrentOrdersByStoreId?StoreId=" + StoreId);
             if (res.IsSuccessStatusCode)
             {
@@ -42,7 +42,7 @@ namespace sydeNo.Mobile.Services
 
         public async Task<OrderDetailsDto> GetCurrentOrderByOrderNumber(string OrderNumber)
         {
-            _httpClient.BaseAddress = new Uri(" https://orders-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? " https://orders-api.example/");
             var res = await _httpClient.GetAsync("api/OrderShopKeepers/GetCurrentOrderByOrderNumber?OrderNumber=" + OrderNumber);
             if (res.IsSuccessStatusCode)
             {
@@ -61,7 +61,7 @@ namespace sydeNo.Mobile.Services
 
         public async Task<List<PastOrdersLimitedDto>> GetPastOrdersLimitedDto(long StoreId)
         {
-            _httpClient.BaseAddress = new Uri(" https://orders-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? " https://orders-api.example/");
             var res = await _httpClient.GetAsync("api/OrderShopKeepers/GetPastOrdersByStoreId?StoreId=" + StoreId);
             if (res.IsSuccessStatusCode)
             {
@@ -80,7 +80,7 @@ namespace sydeNo.Mobile.Services
 
         public async Task<OrderDetailsDto> GetPastOrderByOrderNumber(string OrderNumber)
         {
-            _httpClient.BaseAddress = new Uri(" https://orders-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? " https://orders-api.example/");
             var res = await _httpClient.GetAsync("api/OrderShopKeepers/GetPastOrderByOrderNumber?OrderNumber=" + OrderNumber);
             if (res.IsSuccessStatusCode)
             {
@@ -99,7 +99,7 @@ namespace sydeNo.Mobile.Services
 
         public async Task<OrderDetailsDto> AcceptOrders(UpdateOrderStatusDto updateOrderStatusDto)
         {
-            _httpClient.BaseAddress = new Uri(" https://orders-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? " https://orders-api.example/");
             var content = new StringContent(JsonConvert.SerializeObject(updateOrderStatusDto), System.Text.Encoding.UTF8, "application/json");
             var res = await _httpClient.PostAsync("api/OrderShopKeepers/AcceptOrders", content);
             if (res.IsSuccessStatusCode)
@@ -119,7 +119,7 @@ namespace sydeNo.Mobile.Services
 
         public async Task<OrderDetailsDto> DispatchOrders(UpdateOrderStatusDto updateOrderStatusDto)
         {
-            _httpClient.BaseAddress = new Uri(" https://orders-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? " https://orders-api.example/");
             var content = new StringContent(JsonConvert.SerializeObject(updateOrderStatusDto), System.Text.Encoding.UTF8, "application/json");
             var res = await _httpClient.PostAsync("api/OrderShopKeepers/DispatchOrders", content);
             if (res.IsSuccessStatusCode)
@@ -140,7 +140,7 @@ namespace sydeNo.Mobile.Services
         public async Task<OrderDetailsDto> DeliverOrders(UpdateOrderStatusDto updateOrderStatusDto)
         {
 
-            _httpClient.BaseAddress = new Uri(" https://orders-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? " https://orders-api.example/");
             var content = new StringContent(JsonConvert.SerializeObject(updateOrderStatusDto), System.Text.Encoding.UTF8, "application/json");
             var res = await _httpClient.PostAsync("api/OrderShopKeepers/DeliverOrders", content);
             if (res.IsSuccessStatusCode)
@@ -160,7 +160,7 @@ namespace sydeNo.Mobile.Services
 
         public async Task<OrderDetailsDto> CancelOrderItem(CancelOrderItemDto cancelOrderItemDto)
         {
-            _httpClient.BaseAddress = new Uri(" https://orders-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? " https://orders-api.example/");
             var content = new StringContent(JsonConvert.SerializeObject(cancelOrderItemDto), System.Text.Encoding.UTF8, "application/json");
             var res = await _httpClient.PostAsync("api/OrderGeneric/CancelOrderItem", content);
             if (res.IsSuccessStatusCode)
@@ -180,7 +180,7 @@ namespace sydeNo.Mobile.Services
 
         public async Task<OrderDetailsDto> CancelAllOrderItems(CancelOrderDto cancelOrderDto)
         {
-            _httpClient.BaseAddress = new Uri(" https://orders-api.example/");
+            _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? " https://orders-api.example/");
             var content = new StringContent(JsonConvert.SerializeObject(cancelOrderDto), System.Text.Encoding.UTF8, "application/json");
             var res = await _httpClient.PostAsync("api/OrderGeneric/CancelAllOrderItems", content);
             if (res.IsSuccessStatusCode)

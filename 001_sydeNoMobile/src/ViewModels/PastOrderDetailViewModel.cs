@@ -8,6 +8,9 @@ namespace sydeNo.Mobile.ViewModels
 {
     public class PastOrderDetailViewModel : BaseViewModel
     {
+        protected PastOrderDetailViewModel()
+        {
+        }
         public PastOrderDetailViewModel(String OrderNumber)
         {
             var result = Task.FromResult<Task>(GetPastOrderByOrderNumber(OrderNumber));

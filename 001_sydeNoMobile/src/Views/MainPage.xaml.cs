@@ -1,6 +1,5 @@
 using sydeNo.Mobile.Models;
 using sydeNo.Mobile.Views.Auth;
-using sydeNo.Mobile.Views.ShopItems;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
