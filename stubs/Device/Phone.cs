@@ -81,7 +81,7 @@ namespace sydeNo.Device
         List<Page> Chain()
         {
             var chain = new List<Page>();
-            for (var page = App.MainPage; page != null; page = (page as NavigationPage)?.CurrentPage ?? (page as MasterDetailPage)?.Detail)
+            for (var page = App.MainPage; page != null; page = (page as NavigationPage)?.CurrentPage ?? (page as FlyoutPage)?.Detail)
                 chain.Add(page);
             return chain;
         }
@@ -103,8 +103,8 @@ namespace sydeNo.Device
         Page ShownPage()
         {
             var chain = Chain();
-            var menu = chain.OfType<MasterDetailPage>().FirstOrDefault();
-            return menu != null && menu.IsPresented ? menu.Master : chain.Last();
+            var menu = chain.OfType<FlyoutPage>().FirstOrDefault();
+            return menu != null && menu.IsPresented ? menu.Flyout : chain.Last();
         }
 
         #region screen
@@ -255,14 +255,14 @@ namespace sydeNo.Device
                     map.SendPinDragEnd(map.Pins[0], ParsePosition(rest));
                     return null;
                 case ("back", _):
-                    var presented = Chain().OfType<MasterDetailPage>().FirstOrDefault(m => m.IsPresented);
+                    var presented = Chain().OfType<FlyoutPage>().FirstOrDefault(m => m.IsPresented);
                     if (presented != null)
                         presented.IsPresented = false;
                     else
                         App.MainPage.SendBackButtonPressed();
                     return null;
                 case ("menu", _):
-                    var menu = Chain().OfType<MasterDetailPage>().FirstOrDefault();
+                    var menu = Chain().OfType<FlyoutPage>().FirstOrDefault();
                     if (menu == null)
                         return "no menu here";
                     menu.IsPresented = true;
