@@ -90,6 +90,8 @@ namespace sydeNo.Device
         void SendLifecycle()
         {
             var chain = Chain();
+            foreach (var page in chain.Concat(chain.OfType<FlyoutPage>().Select(f => f.Flyout)))
+                page.IsPlatformEnabled = true; // as a renderer does: alerts are shown from then on
             foreach (var page in Enumerable.Reverse(shown).Where(p => !chain.Contains(p)))
                 page.SendDisappearing();
             foreach (var page in chain.Where(p => !shown.Contains(p)))
@@ -340,6 +342,7 @@ namespace sydeNo.Device
                         if (sms != null)
                         {
                             var code = Regex.Match(sms, @"\b\d{6}\b").Value;
+                            await Task.Delay(1000, Stop.Token); // an SMS takes a moment to arrive
                             Xamarin.Forms.Device.BeginInvokeOnMainThread(() => Utilities.Send(Events.SmsRecieved, code));
                             return;
                         }

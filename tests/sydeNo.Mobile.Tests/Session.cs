@@ -56,16 +56,19 @@ namespace sydeNo.Mobile.Tests
         public string Screen => Phone.Screen();
 
         /// <summary>Waits until the screen shows the text, and returns the screen.</summary>
-        public string WaitFor(string text, int seconds = 15)
+        public string WaitFor(string text, int seconds = 15) => WaitForMatch(Regex.Escape(text), seconds).Groups[0].Value == text ? Screen : null;
+
+        /// <summary>Waits until the screen matches the pattern.</summary>
+        public Match WaitForMatch(string pattern, int seconds = 15)
         {
             var until = DateTime.UtcNow.AddSeconds(seconds);
-            string screen;
-            while (!(screen = Screen).Contains(text))
+            Match match;
+            while (!(match = Regex.Match(Screen, pattern)).Success)
             {
-                Assert.True(DateTime.UtcNow < until, $"waited for \"{text}\" on:\n{screen}");
+                Assert.True(DateTime.UtcNow < until, $"waited for \"{pattern}\" on:\n{Screen}");
                 Thread.Sleep(50);
             }
-            return screen;
+            return match;
         }
 
         /// <summary>Waits until no busy indicator shows.</summary>

@@ -151,13 +151,13 @@ namespace sydeNo.Mobile.ViewModels
         #endregion
 
         #region "Search"
-        public async Task SearchCatagories(string CatagoryName)
+        public async void SearchCatagories(string CatagoryName)
         {
             CatagoryListBackUp = await LoadOnce(CatagoryListBackUp, () => genericService.GetCatagories());
             CatagoryList = new ObservableCollection<CategoryList>(CatagoryListBackUp.Where(e => Matches(e.Name, CatagoryName)));
         }
 
-        public async Task SearchQuantities(string QuantityName)
+        public async void SearchQuantities(string QuantityName)
         {
             QuantityListBackUp = await LoadOnce(QuantityListBackUp, () => genericService.GetQuantities());
             QuantityList = new ObservableCollection<QuantityList>(QuantityListBackUp.Where(e => Matches(e.Name, QuantityName)));

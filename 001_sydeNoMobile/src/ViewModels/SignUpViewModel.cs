@@ -86,7 +86,7 @@ namespace sydeNo.Mobile.ViewModels
         /// <summary>
         /// Puts the pin at the phone's last known position
         /// </summary>
-        public async Task DefaultLocation()
+        public async void DefaultLocation()
         {
             try
             {
