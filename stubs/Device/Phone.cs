@@ -33,6 +33,8 @@ namespace sydeNo.Device
         readonly List<object> alerts = new List<object>();
         List<Page> shown = new List<Page>();
         List<object> targets = new List<object>();
+        List<Row> rows = new List<Row>(); // the list row each line stands in, if any
+        Row row;
 
         Phone(string dataDir, string smsInbox)
         {
@@ -118,6 +120,8 @@ namespace sydeNo.Device
         string Render()
         {
             targets = new List<object>();
+            rows = new List<Row>();
+            row = null;
             text = new StringBuilder();
             depth = 0;
             var page = ShownPage();
@@ -135,6 +139,7 @@ namespace sydeNo.Device
         void Line(object target, string line)
         {
             targets.Add(target);
+            rows.Add(row);
             text.Append(' ', depth * 2).Append(targets.Count).Append(". ").AppendLine(line);
         }
 
@@ -189,11 +194,13 @@ namespace sydeNo.Device
                     for (var i = 0; i < cells.Count; i++)
                     {
                         var cell = cells[i];
-                        Line(new Row(list, cell.BindingContext), cell is TextCell textCell ? "row: " + textCell.Text : "row");
+                        row = new Row(list, cell.BindingContext);
+                        Line(row, cell is TextCell textCell ? "row: " + textCell.Text : "row");
                         depth++;
                         if (cell is ViewCell viewCell)
                             Walk(viewCell.View);
                         depth--;
+                        row = null;
                     }
                     return;
             }
@@ -217,7 +224,8 @@ namespace sydeNo.Device
             var words = command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
                 return null;
-            var target = words.Length > 1 && int.TryParse(words[1], out var n) && n >= 1 && n <= targets.Count ? targets[n - 1] : null;
+            var index = words.Length > 1 && int.TryParse(words[1], out var n) && n >= 1 && n <= targets.Count ? n - 1 : -1;
+            var target = index < 0 ? null : words[0] == "select" ? rows[index] : targets[index];
             var rest = words.Length > 2 ? words[2] : "";
             switch (words[0], target)
             {
