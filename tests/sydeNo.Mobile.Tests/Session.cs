@@ -31,7 +31,7 @@ namespace sydeNo.Mobile.Tests
         public string Inbox => Path.Combine(Dir, "sms-inbox.txt");
         public string PhoneData => Path.Combine(Dir, "phone");
 
-        public Session(bool signedIn = false)
+        public Session(bool signedIn = false, string storeId = "1")
         {
             Server = ShopServer.Build(Path.Combine(AppContext.BaseDirectory, "seed.json"), Inbox, Path.Combine(Dir, "uploads"), "http://127.0.0.1:0");
             Server.StartAsync().Wait();
@@ -43,7 +43,7 @@ namespace sydeNo.Mobile.Tests
             CrossConnectivity.Current.SetOffline(false);
             Directory.CreateDirectory(PhoneData);
             if (signedIn)
-                File.WriteAllText(Path.Combine(PhoneData, "properties.json"), JsonConvert.SerializeObject(new Dictionary<string, object> { ["UserData"] = UserData }));
+                File.WriteAllText(Path.Combine(PhoneData, "properties.json"), JsonConvert.SerializeObject(new Dictionary<string, object> { ["UserData"] = UserData.Replace("\"StoreId\":\"1\"", $"\"StoreId\":\"{storeId}\"") }));
         }
 
         public Session Start()
@@ -57,6 +57,9 @@ namespace sydeNo.Mobile.Tests
 
         /// <summary>Waits until the screen shows the text, and returns the screen.</summary>
         public string WaitFor(string text, int seconds = 15) => WaitForMatch(Regex.Escape(text), seconds).Groups[0].Value == text ? Screen : null;
+
+        /// <summary>Waits until the screen no longer shows the text.</summary>
+        public string WaitGone(string text) => WaitForMatch($"^(?![\\s\\S]*{Regex.Escape(text)})").Success ? Screen : null;
 
         /// <summary>Waits until the screen matches the pattern.</summary>
         public Match WaitForMatch(string pattern, int seconds = 15)
