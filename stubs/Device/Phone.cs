@@ -155,10 +155,10 @@ namespace sydeNo.Device
                         Line(label, labelText + (label.GestureRecognizers.OfType<TapGestureRecognizer>().Any() ? " (tap)" : ""));
                     return;
                 case Entry entry:
-                    Line(entry, "entry" + (entry.IsReadOnly ? " (read only)" : "") + " [" + entry.Placeholder + "]: " + entry.Text);
+                    Line(entry, "entry" + (entry.IsReadOnly ? " (read only)" : "") + (entry.IsEnabled ? "" : " (disabled)") + " [" + entry.Placeholder + "]: " + entry.Text);
                     return;
                 case Editor editor:
-                    Line(editor, "editor [" + editor.Placeholder + "]: " + editor.Text);
+                    Line(editor, "editor" + (editor.IsEnabled ? "" : " (disabled)") + " [" + editor.Placeholder + "]: " + editor.Text);
                     return;
                 case SearchBar search:
                     Line(search, "search [" + search.Placeholder + "]: " + search.Text);
@@ -231,6 +231,8 @@ namespace sydeNo.Device
             {
                 case ("type", Entry entry) when entry.IsReadOnly:
                     return "read only";
+                case ("type", VisualElement element) when !element.IsEnabled:
+                    return "disabled";
                 case ("type", InputView input):
                     input.Text = rest.Substring(0, Math.Min(rest.Length, input.MaxLength));
                     return null;

@@ -100,7 +100,7 @@ namespace sydeNo.Mobile.Views
             }
         }
 
-        private void IsAvailableToggled(object sender, ProgressChangedEventArgs e)
+        private void IsAvailableToggled(object sender, ToggledEventArgs e)
         {
             Catalog _item = (Catalog)((Switch)sender).BindingContext;
             if (_item == null) { return; }
