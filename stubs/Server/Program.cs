@@ -10,4 +10,4 @@ var seed = Environment.GetEnvironmentVariable("SEED") ?? Path.Combine(AppContext
 var inbox = Environment.GetEnvironmentVariable("SMS_INBOX") ?? Path.Combine(Path.GetTempPath(), "sydeno-sms-inbox.txt");
 var uploads = Environment.GetEnvironmentVariable("UPLOADS") ?? Path.Combine(Path.GetTempPath(), "sydeno-uploads");
 var urls = args.SkipWhile(a => a != "--urls").Skip(1).FirstOrDefault() ?? "http://127.0.0.1:5080";
-ShopServer.Build(seed, inbox, uploads, urls).Run();
+ShopServer.Build(ShopServer.Load(seed), inbox, uploads, urls).Run();

@@ -24,9 +24,11 @@ namespace sydeNo.Server
             ["Cancelled"] = "#FF0000", ["Placed"] = "#757575"
         };
 
-        public static WebApplication Build(string seedPath, string smsInbox, string uploads, string urls)
+        public static Seed Load(string seedPath) =>
+            JsonSerializer.Deserialize<Seed>(File.ReadAllText(seedPath), new JsonSerializerOptions(JsonSerializerDefaults.Web));
+
+        public static WebApplication Build(Seed state, string smsInbox, string uploads, string urls)
         {
-            var state = JsonSerializer.Deserialize<Seed>(File.ReadAllText(seedPath), new JsonSerializerOptions(JsonSerializerDefaults.Web));
             var otps = new Dictionary<string, int>();
             var gate = new object();
             Directory.CreateDirectory(uploads);

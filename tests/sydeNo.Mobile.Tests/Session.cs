@@ -25,6 +25,7 @@ namespace sydeNo.Mobile.Tests
 
         public readonly string Dir = Directory.CreateTempSubdirectory("sydeno-test").FullName;
         public readonly WebApplication Server;
+        public readonly Seed State;
         public readonly string Api;
         public Phone Phone { get; private set; }
 
@@ -33,7 +34,7 @@ namespace sydeNo.Mobile.Tests
 
         public Session(bool signedIn = false, string storeId = "1")
         {
-            Server = ShopServer.Build(Path.Combine(AppContext.BaseDirectory, "seed.json"), Inbox, Path.Combine(Dir, "uploads"), "http://127.0.0.1:0");
+            Server = ShopServer.Build(State = ShopServer.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")), Inbox, Path.Combine(Dir, "uploads"), "http://127.0.0.1:0");
             Server.StartAsync().Wait();
             Api = Server.Urls.First() + "/";
             Environment.SetEnvironmentVariable("API_BASE_URL", Api);

@@ -1,0 +1,171 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace sydeNo.Mobile.Tests
+{
+    public class SignUpTests
+    {
+        static void Below(Session session, string verb, string label, string argument = "") =>
+            Assert.Null(session.Phone.Command($"{verb} {session.Line(label) + 1} {argument}"));
+
+        static void Alert(Session session, string message)
+        {
+            session.WaitFor($"ALERT Alert!: {message} [Ok]");
+            session.Answer("Ok");
+        }
+
+        static Session SignUp()
+        {
+            var session = new Session().Start();
+            Directory.CreateDirectory(Path.Combine(session.Dir, "pictures"));
+            File.WriteAllBytes(Path.Combine(session.Dir, "pictures", "shop.png"), new byte[] { 137, 80, 78, 71, 1, 2, 3 });
+            session.Do("tap", "Sign Up");
+            session.WaitFor("== Shop Details ==");
+            return session;
+        }
+
+        static void FillShopDetails(Session session)
+        {
+            Below(session, "type", "Shop Name: *", "New Mart");
+            Below(session, "type", "Shop Owner Name: *", "Kiran");
+            Below(session, "type", "Email ID: *", "kiran@example.com");
+            Below(session, "type", "Mobile Number: *", "9000000009");
+            Below(session, "type", "Aadhaar Number:", "123412341234");
+            Below(session, "type", "Delivery Time in Minutes: *", "25");
+            Below(session, "type", "Delivery Distance in Kilometer: *", "2.5");
+        }
+
+        [Fact]
+        public void SignUpRegistersTheShopAndItsKeeperCanSignIn()
+        {
+            using var session = SignUp();
+            session.Do("tap", "[Select Shop Image]");
+            session.Answer("Upload From Gallery");
+            session.WaitGone("[Upload] (disabled)");
+            session.Do("tap", "[Upload]");
+            Alert(session, "Shop Image Uploaded Successfully!");
+            FillShopDetails(session);
+            session.Do("type", "time 00:00", "09:00");
+            session.Do("type", "time 00:00", "21:30");
+
+            session.Do("tap", "[Locate Me]");
+            session.WaitFor("map, pin Shop Location at 12.900000, 77.500000 (draggable)");
+            session.WaitFor("entry (read only) []: 12.900000, 77.500000");
+            session.Do("map", "map, pin", "12.95 77.55");
+            session.WaitFor("entry (read only) []: 12.950000, 77.550000");
+            session.Do("drag", "map, pin", "12.96 77.56");
+            session.WaitFor("map, pin Shop Location at 12.960000, 77.560000");
+            Below(session, "type", "Address 1: *", "5 Bazaar Street");
+            Below(session, "type", "Address 2: *", "Fort");
+            Below(session, "type", "City: *", "Mysuru");
+            Below(session, "type", "State: *", "Karnataka");
+            Below(session, "type", "Pin Code: *", "570001");
+            session.Do("tap", "[Save]");
+            session.WaitFor("entry (read only) [Tap on Locate Me to get Location]: 12.960000, 77.560000");
+            session.Do("tap", "[Next]");
+
+            session.WaitFor("== Bank Details ==");
+            Below(session, "type", "Account Number: *", "123456789012");
+            Below(session, "type", "Account Holder's Name: *", "Kiran");
+            Below(session, "type", "IFSC Code: *", "SBIN0001234");
+            session.Do("tap", "[Next]");
+
+            session.WaitFor("== GST Details ==");
+            Below(session, "type", "GST Number:", "29ABCDE1234F1Z5");
+            session.Do("tap", "[Upload GST Image]");
+            session.Answer("Take Photo");
+            Alert(session, "GST File Uploaded Successfully!");
+            session.Do("tap", "[Submit]");
+            Alert(session, "Registered Successfully! Please login to continue.");
+
+            var shop = session.State.Shops.Single(s => s.MobileNumber == "9000000009");
+            Assert.Equal(("New Mart", "Kiran", "kiran@example.com", 123412341234L), (shop.StoreName, shop.StoreOwnerName, shop.EmailId, shop.AadhaarNumber.Value));
+            Assert.Equal((new TimeSpan(9, 0, 0), new TimeSpan(21, 30, 0), (byte)25, 2.5), (shop.StoreTimingsFrom, shop.StoreTimingsTo, shop.DeliveryTime, shop.DeliveryDistance));
+            Assert.Equal(("12.960000, 77.560000", 12.96, 77.56), (shop.MapLocation, shop.Latitude, shop.Longitude));
+            Assert.Equal(("5 Bazaar Street", "Fort", "Mysuru", "Karnataka", 570001L), (shop.Address1, shop.Address2, shop.City, shop.State, shop.PinCode));
+            Assert.Equal((123456789012L, "Kiran", "SBIN0001234", "29ABCDE1234F1Z5"), (shop.BankAccountNumber, shop.BankAccountHolderName, shop.IfscCode, shop.GstNumber));
+            Assert.True(File.Exists(Path.Combine(session.Dir, "uploads", shop.StoreImageBlobName + ".png")));
+            Assert.True(File.Exists(Path.Combine(session.Dir, "uploads", shop.GstFileBlobName + ".jpg")));
+            Assert.EndsWith("/uploads/" + shop.StoreImageBlobName + ".png", shop.StoreImageUrl);
+
+            session.Do("type", "[Enter Mobile Number]", "9000000009");
+            session.Do("tap", "[Login]");
+            session.WaitFor("Enter the code sent to 9000000009");
+        }
+
+        [Fact]
+        public void ShopDetailsChecksGuardNext()
+        {
+            using var session = SignUp();
+            session.Do("tap", "[Next]");
+            Alert(session, "Please fill all mandatory (*) fields.");
+            FillShopDetails(session);
+            Below(session, "type", "Mobile Number: *", "90000x0009");
+            session.Do("tap", "[Next]");
+            Alert(session, "Please enter valid phone number");
+            Below(session, "type", "Mobile Number: *", "900000");
+            session.Do("tap", "[Next]");
+            Alert(session, "Phone number should have 10 digits");
+            Below(session, "type", "Mobile Number: *", "9000000009");
+            Below(session, "type", "Email ID: *", "kiran@example");
+            session.Do("tap", "[Next]");
+            Alert(session, "Please enter valid Email Id (e.g: sample@gmail.com) ");
+            Below(session, "type", "Email ID: *", "kiran@example.com");
+            Below(session, "type", "Aadhaar Number:", "1234x");
+            session.Do("tap", "[Next]");
+            Alert(session, "Invalid Aadhaar Number");
+            Below(session, "type", "Aadhaar Number:", "");
+            session.Do("tap", "[Next]");
+            Alert(session, "Please Upload Shop Image!");
+            session.Do("tap", "[Select Shop Image]");
+            session.Answer("Upload From Gallery");
+            session.WaitGone("[Upload] (disabled)");
+            session.Do("tap", "[Upload]");
+            Alert(session, "Shop Image Uploaded Successfully!");
+            session.Do("tap", "[Next]");
+            Alert(session, "Please fill all Mandatory Fields (*) in Address Page");
+        }
+
+        [Fact]
+        public void AddressAndBankChecksAndARefusedLocation()
+        {
+            using var session = SignUp();
+            session.Do("tap", "[Locate Me]");
+            session.WaitFor("== Address Details ==");
+            session.Do("tap", "[Save]");
+            Alert(session, "Please fill all mandatory (*) fields.");
+            Below(session, "type", "Address 1: *", "5 Bazaar Street");
+            Below(session, "type", "Address 2: *", "Fort");
+            Below(session, "type", "City: *", "Mysuru");
+            Below(session, "type", "State: *", "Karnataka");
+            Below(session, "type", "Pin Code: *", "57-001");
+            session.Do("tap", "[Save]");
+            Alert(session, " Your pin code is not valid ");
+
+            var bank = new sydeNo.Mobile.Views.Auth.SignupShopBankDetailsPage(new ViewModels.SignUpViewModel());
+            session.Phone.Loop.Invoke(() => session.Phone.App.MainPage.Navigation.PushAsync(bank));
+            session.WaitFor("== Bank Details ==");
+            session.Do("tap", "[Next]");
+            Alert(session, "Please fill all mandatory (*) fields.");
+            Below(session, "type", "Account Number: *", "1234.5");
+            Below(session, "type", "Account Holder's Name: *", "Kiran");
+            Below(session, "type", "IFSC Code: *", "SBIN0001234");
+            session.Do("tap", "[Next]");
+            Alert(session, "Please enter valid bank account number");
+
+            using var refused = SignUp();
+            Environment.SetEnvironmentVariable("PHONE_DENY", "Location");
+            var console = new StringWriter();
+            Console.SetOut(console);
+            refused.Do("tap", "[Locate Me]");
+            refused.WaitFor("ALERT Location Permission: Please allow the Location Permission in Settings. [Settings] [Cancel]");
+            refused.Answer("Settings");
+            refused.Settle();
+            Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+            Assert.Contains("settings: the location settings opened", console.ToString());
+            Assert.Contains("== Shop Details ==", refused.Screen);
+        }
+    }
+}
