@@ -1,6 +1,9 @@
 using sydeNo.Mobile.Services;
 using sydeNo.Mobile.Services.Contract;
+using System;
 using System.ComponentModel;
+using System.Threading.Tasks;
+using Xamarin.Forms;
 
 namespace sydeNo.Mobile.ViewModels
 {
@@ -39,6 +42,15 @@ namespace sydeNo.Mobile.ViewModels
                 title = value;
                 OnPropertyChanged(nameof(Title));
             }
+        }
+
+        /// <summary>
+        /// The alert for a failed call: the server's message, else the apology.
+        /// </summary>
+        protected Task DisplayError(Exception ex)
+        {
+            var message = ex is ApplicationException && !string.IsNullOrWhiteSpace(ex.Message) ? ex.Message : "Sorry. We're experiencing some difficulties. Please try again later. 😊";
+            return Application.Current.MainPage.DisplayAlert("Alert!", message, "Ok");
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

@@ -156,16 +156,9 @@ namespace sydeNo.Mobile.ViewModels
                     OrderStatusStackHeight = IsgenericBtnEnabled ? 50 : 0;
                 }
             }
-            catch (ApplicationException app)
+            catch (Exception ex)
             {
-                if (!String.IsNullOrWhiteSpace(app.Message))
-                    await App.Current.MainPage.DisplayAlert("Alert!", app.Message, "Ok");
-                else
-                    await App.Current.MainPage.DisplayAlert("Alert!", "Sorry. We're experiencing some difficulties. Please try again later. 😊", "Ok");
-            }
-            catch (Exception)
-            {
-                await App.Current.MainPage.DisplayAlert("Alert!", "Sorry. We're experiencing some difficulties. Please try again later. 😊", "Ok");
+                await DisplayError(ex);
             }
             finally
             {

@@ -180,16 +180,9 @@ namespace sydeNo.Mobile.ViewModels
             {
                 return await load() ?? backUp;
             }
-            catch (ApplicationException aex)
+            catch (Exception ex)
             {
-                if (!string.IsNullOrWhiteSpace(aex.Message))
-                    await Application.Current.MainPage.DisplayAlert("Alert!", aex.Message, "Ok");
-                else
-                    await Application.Current.MainPage.DisplayAlert("Alert!", "Sorry. We're experiencing some difficulties. Please try again later. 😊", "Ok");
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Alert!", "Sorry. We're experiencing some difficulties. Please try again later. 😊", "Ok");
+                await DisplayError(ex);
             }
             finally
             {
@@ -286,16 +279,9 @@ namespace sydeNo.Mobile.ViewModels
                 await Application.Current.MainPage.DisplayAlert("Alert!", message, "Ok");
                 Application.Current.MainPage = new NavigationPage(new MainPage());
             }
-            catch (ApplicationException aex)
+            catch (Exception ex)
             {
-                if (!string.IsNullOrWhiteSpace(aex.Message))
-                    await Application.Current.MainPage.DisplayAlert("Alert!", aex.Message, "Ok");
-                else
-                    await Application.Current.MainPage.DisplayAlert("Alert!", "Sorry. We're experiencing some difficulties. Please try again later. 😊", "Ok");
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Alert!", "Sorry. We're experiencing some difficulties. Please try again later. 😊", "Ok");
+                await DisplayError(ex);
             }
             finally
             {

@@ -93,9 +93,9 @@ namespace sydeNo.Mobile.ViewModels
                 var location = await Geolocation.GetLastKnownLocationAsync();
                 SetLocation(new Position(location.Latitude, location.Longitude));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                await Application.Current.MainPage.DisplayAlert("Alert!", "Sorry. We're experiencing some difficulties. Please try again later. 😊", "Ok");
+                await DisplayError(ex);
             }
         }
 
@@ -121,16 +121,9 @@ namespace sydeNo.Mobile.ViewModels
             {
                 return await identityService.UploadToBlob(mediaFile);
             }
-            catch (ApplicationException aex)
+            catch (Exception ex)
             {
-                if (!string.IsNullOrWhiteSpace(aex.Message))
-                    await Application.Current.MainPage.DisplayAlert("Alert!", aex.Message, "Ok");
-                else
-                    await Application.Current.MainPage.DisplayAlert("Alert!", "Sorry. We're experiencing some difficulties. Please try again later. 😊", "Ok");
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Alert!", "Sorry. We're experiencing some difficulties. Please try again later. 😊", "Ok");
+                await DisplayError(ex);
             }
             finally
             {
@@ -183,16 +176,9 @@ namespace sydeNo.Mobile.ViewModels
                 await Application.Current.MainPage.DisplayAlert("Alert!", "Registered Successfully! Please login to continue.", "Ok");
                 Application.Current.MainPage = new NavigationPage(new EnterMobileNumberPage());
             }
-            catch (ApplicationException aex)
+            catch (Exception ex)
             {
-                if (!string.IsNullOrWhiteSpace(aex.Message))
-                    await Application.Current.MainPage.DisplayAlert("Alert!", aex.Message, "Ok");
-                else
-                    await Application.Current.MainPage.DisplayAlert("Alert!", "Sorry. We're experiencing some difficulties. Please try again later. 😊", "Ok");
-            }
-            catch (Exception)
-            {
-                await Application.Current.MainPage.DisplayAlert("Alert!", "Sorry. We're experiencing some difficulties. Please try again later. 😊", "Ok");
+                await DisplayError(ex);
             }
             finally
             {
