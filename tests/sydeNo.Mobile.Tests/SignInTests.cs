@@ -51,7 +51,7 @@ namespace sydeNo.Mobile.Tests
             session.Answer("Ok");
             session.WaitFor("Enter the code sent to 9000000001");
 
-            session.Phone.Command("back");
+            session.Do("tap", "[image button]");
             session.WaitFor("entry [Enter Mobile Number]: 9000000001");
         }
     }
