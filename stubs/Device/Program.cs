@@ -32,11 +32,12 @@ void Print(bool onChange)
     lastState = state;
     Console.WriteLine(Settled());
 }
-using var watcher = new Timer(_ =>
+new Thread(() =>
 {
-    if (Monitor.TryEnter(gate))
-        try { Print(true); } finally { Monitor.Exit(gate); }
-}, null, 200, 200);
+    for (; ; Thread.Sleep(200))
+        if (Monitor.TryEnter(gate))
+            try { Print(true); } finally { Monitor.Exit(gate); }
+}) { IsBackground = true }.Start();
 
 lock (gate)
     Print(false);
