@@ -8,10 +8,6 @@ namespace sydeNo.Mobile.Tests
 {
     public class ItemTests
     {
-        /// <summary>Runs a command on the line below the one that holds the text (a field below its label).</summary>
-        static void Below(Session session, string verb, string label, string argument = "", int nth = 0) =>
-            Assert.Null(session.Phone.Command($"{verb} {session.Line(label, nth) + 1} {argument}"));
-
         static List<Models.Catalog> Catalogs(Session session) => session.Get<List<Models.Catalog>>("api/Catalog/GetCatalogsByStoreId?StoreId=1");
 
         static Session NewItem()
@@ -26,18 +22,18 @@ namespace sydeNo.Mobile.Tests
         public void AddItemWithCategoryQuantityAndCatalogImage()
         {
             using var session = NewItem();
-            Below(session, "tap", "Category: *");
+            session.Below("tap", "Category: *");
             session.Do("type", "search [Search]", "dai");
             session.WaitGone("row: Grocery");
             session.Do("select", "row: Dairy");
             session.WaitFor("[Dairy]");
-            Below(session, "type", "Product Name: *", "Toned Milk");
-            Below(session, "tap", "Quantity: *");
+            session.Below("type", "Product Name: *", "Toned Milk");
+            session.Below("tap", "Quantity: *");
             session.Do("select", "row: 500 ml");
             session.WaitFor("[500 ml]");
-            Below(session, "type", "MRP: *", "30");
-            Below(session, "type", "Selling Price: *", "28");
-            Below(session, "type", "Available Stock:", "12");
+            session.Below("type", "MRP: *", "30");
+            session.Below("type", "Selling Price: *", "28");
+            session.Below("type", "Available Stock:", "12");
             session.Do("tap", "[Next]");
 
             session.WaitFor("== Add Item's Image ==");
@@ -67,16 +63,16 @@ namespace sydeNo.Mobile.Tests
             session.WaitFor("ALERT Alert!: Please fill all mandatory (*) fields. [Ok]");
             session.Answer("Ok");
 
-            Below(session, "tap", "Category: *");
+            session.Below("tap", "Category: *");
             session.Do("select", "row: Grocery");
-            Below(session, "type", "Product Name: *", "Rice");
-            Below(session, "tap", "Quantity: *");
+            session.Below("type", "Product Name: *", "Rice");
+            session.Below("tap", "Quantity: *");
             session.Do("select", "row: 1 Kg");
-            Below(session, "type", "MRP: *", "50");
+            session.Below("type", "MRP: *", "50");
             session.Do("tap", "[Next]");
             session.WaitFor("ALERT Alert!: Please fill all mandatory (*) fields. [Ok]");
             session.Answer("Ok");
-            Below(session, "type", "Selling Price: *", "55");
+            session.Below("type", "Selling Price: *", "55");
             session.Do("tap", "[Next]");
             session.WaitFor("ALERT Alert!: Selling Price of 1 Kg should not be greater than its MRP. [Ok]");
             session.Answer("Ok");
@@ -123,7 +119,7 @@ namespace sydeNo.Mobile.Tests
             Assert.Contains("[Grocery] (disabled)", page);
             Assert.Contains("entry (disabled) []: Rice", page);
             Assert.Contains("editor (disabled) [Add Description of the Product]: Aged rice", page);
-            Below(session, "type", "MRP: *", "70");
+            session.Below("type", "MRP: *", "70");
             session.Do("tap", "[Update]");
             session.WaitFor("ALERT Alert!: Updated Successfully! [Ok]");
             session.Answer("Ok");

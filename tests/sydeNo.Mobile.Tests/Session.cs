@@ -100,6 +100,10 @@ namespace sydeNo.Mobile.Tests
             Assert.True(answer == null, answer);
         }
 
+        /// <summary>Runs a command on the line below the one that holds the text (a field below its label).</summary>
+        public void Below(string verb, string label, string argument = "", int nth = 0) =>
+            Assert.Null(Phone.Command($"{verb} {Line(label, nth) + 1} {argument}"));
+
         public void Answer(string button) => Assert.Null(Phone.Command("answer " + button));
 
         public T Get<T>(string path) => JsonConvert.DeserializeObject<T>(new System.Net.Http.HttpClient().GetStringAsync(Api + path).Result);

@@ -7,9 +7,6 @@ namespace sydeNo.Mobile.Tests
 {
     public class SignUpTests
     {
-        static void Below(Session session, string verb, string label, string argument = "") =>
-            Assert.Null(session.Phone.Command($"{verb} {session.Line(label) + 1} {argument}"));
-
         static void Alert(Session session, string message)
         {
             session.WaitFor($"ALERT Alert!: {message} [Ok]");
@@ -28,13 +25,13 @@ namespace sydeNo.Mobile.Tests
 
         static void FillShopDetails(Session session)
         {
-            Below(session, "type", "Shop Name: *", "New Mart");
-            Below(session, "type", "Shop Owner Name: *", "Kiran");
-            Below(session, "type", "Email ID: *", "kiran@example.com");
-            Below(session, "type", "Mobile Number: *", "9000000009");
-            Below(session, "type", "Aadhaar Number:", "123412341234");
-            Below(session, "type", "Delivery Time in Minutes: *", "25");
-            Below(session, "type", "Delivery Distance in Kilometer: *", "2.5");
+            session.Below("type", "Shop Name: *", "New Mart");
+            session.Below("type", "Shop Owner Name: *", "Kiran");
+            session.Below("type", "Email ID: *", "kiran@example.com");
+            session.Below("type", "Mobile Number: *", "9000000009");
+            session.Below("type", "Aadhaar Number:", "123412341234");
+            session.Below("type", "Delivery Time in Minutes: *", "25");
+            session.Below("type", "Delivery Distance in Kilometer: *", "2.5");
         }
 
         [Fact]
@@ -57,23 +54,23 @@ namespace sydeNo.Mobile.Tests
             session.WaitFor("entry (read only) []: 12.950000, 77.550000");
             session.Do("drag", "map, pin", "12.96 77.56");
             session.WaitFor("map, pin Shop Location at 12.960000, 77.560000");
-            Below(session, "type", "Address 1: *", "5 Bazaar Street");
-            Below(session, "type", "Address 2: *", "Fort");
-            Below(session, "type", "City: *", "Mysuru");
-            Below(session, "type", "State: *", "Karnataka");
-            Below(session, "type", "Pin Code: *", "570001");
+            session.Below("type", "Address 1: *", "5 Bazaar Street");
+            session.Below("type", "Address 2: *", "Fort");
+            session.Below("type", "City: *", "Mysuru");
+            session.Below("type", "State: *", "Karnataka");
+            session.Below("type", "Pin Code: *", "570001");
             session.Do("tap", "[Save]");
             session.WaitFor("entry (read only) [Tap on Locate Me to get Location]: 12.960000, 77.560000");
             session.Do("tap", "[Next]");
 
             session.WaitFor("== Bank Details ==");
-            Below(session, "type", "Account Number: *", "123456789012");
-            Below(session, "type", "Account Holder's Name: *", "Kiran");
-            Below(session, "type", "IFSC Code: *", "SBIN0001234");
+            session.Below("type", "Account Number: *", "123456789012");
+            session.Below("type", "Account Holder's Name: *", "Kiran");
+            session.Below("type", "IFSC Code: *", "SBIN0001234");
             session.Do("tap", "[Next]");
 
             session.WaitFor("== GST Details ==");
-            Below(session, "type", "GST Number:", "29ABCDE1234F1Z5");
+            session.Below("type", "GST Number:", "29ABCDE1234F1Z5");
             session.Do("tap", "[Upload GST Image]");
             session.Answer("Take Photo");
             Alert(session, "GST File Uploaded Successfully!");
@@ -102,21 +99,21 @@ namespace sydeNo.Mobile.Tests
             session.Do("tap", "[Next]");
             Alert(session, "Please fill all mandatory (*) fields.");
             FillShopDetails(session);
-            Below(session, "type", "Mobile Number: *", "90000x0009");
+            session.Below("type", "Mobile Number: *", "90000x0009");
             session.Do("tap", "[Next]");
             Alert(session, "Please enter valid phone number");
-            Below(session, "type", "Mobile Number: *", "900000");
+            session.Below("type", "Mobile Number: *", "900000");
             session.Do("tap", "[Next]");
             Alert(session, "Phone number should have 10 digits");
-            Below(session, "type", "Mobile Number: *", "9000000009");
-            Below(session, "type", "Email ID: *", "kiran@example");
+            session.Below("type", "Mobile Number: *", "9000000009");
+            session.Below("type", "Email ID: *", "kiran@example");
             session.Do("tap", "[Next]");
             Alert(session, "Please enter valid Email Id (e.g: sample@gmail.com) ");
-            Below(session, "type", "Email ID: *", "kiran@example.com");
-            Below(session, "type", "Aadhaar Number:", "1234x");
+            session.Below("type", "Email ID: *", "kiran@example.com");
+            session.Below("type", "Aadhaar Number:", "1234x");
             session.Do("tap", "[Next]");
             Alert(session, "Invalid Aadhaar Number");
-            Below(session, "type", "Aadhaar Number:", "");
+            session.Below("type", "Aadhaar Number:", "");
             session.Do("tap", "[Next]");
             Alert(session, "Please Upload Shop Image!");
             session.Do("tap", "[Select Shop Image]");
@@ -136,11 +133,11 @@ namespace sydeNo.Mobile.Tests
             session.WaitFor("== Address Details ==");
             session.Do("tap", "[Save]");
             Alert(session, "Please fill all mandatory (*) fields.");
-            Below(session, "type", "Address 1: *", "5 Bazaar Street");
-            Below(session, "type", "Address 2: *", "Fort");
-            Below(session, "type", "City: *", "Mysuru");
-            Below(session, "type", "State: *", "Karnataka");
-            Below(session, "type", "Pin Code: *", "57-001");
+            session.Below("type", "Address 1: *", "5 Bazaar Street");
+            session.Below("type", "Address 2: *", "Fort");
+            session.Below("type", "City: *", "Mysuru");
+            session.Below("type", "State: *", "Karnataka");
+            session.Below("type", "Pin Code: *", "57-001");
             session.Do("tap", "[Save]");
             Alert(session, " Your pin code is not valid ");
 
@@ -149,9 +146,9 @@ namespace sydeNo.Mobile.Tests
             session.WaitFor("== Bank Details ==");
             session.Do("tap", "[Next]");
             Alert(session, "Please fill all mandatory (*) fields.");
-            Below(session, "type", "Account Number: *", "1234.5");
-            Below(session, "type", "Account Holder's Name: *", "Kiran");
-            Below(session, "type", "IFSC Code: *", "SBIN0001234");
+            session.Below("type", "Account Number: *", "1234.5");
+            session.Below("type", "Account Holder's Name: *", "Kiran");
+            session.Below("type", "IFSC Code: *", "SBIN0001234");
             session.Do("tap", "[Next]");
             Alert(session, "Please enter valid bank account number");
 
