@@ -54,5 +54,15 @@ namespace sydeNo.Mobile.Tests
             session.Do("tap", "[image button]");
             session.WaitFor("entry [Enter Mobile Number]: 9000000001");
         }
+
+        [Fact]
+        public void AnUnreachableServerShowsTheApology()
+        {
+            using var session = new Session().Start();
+            session.Server.StopAsync().Wait();
+            session.Do("type", "[Enter Mobile Number]", "9000000001");
+            session.Do("tap", "[Login]");
+            session.WaitFor("ALERT Alert!: Sorry. We're experiencing some difficulties. Please try again later. 😊 [Ok]");
+        }
     }
 }
