@@ -109,7 +109,7 @@ namespace sydeNo.Mobile.Tests
             session.Below("type", "Email ID: *", "kiran@example");
             session.Do("tap", "[Next]");
             Alert(session, "Please enter valid Email Id (e.g: sample@gmail.com) ");
-            session.Below("type", "Email ID: *", "kiran@example.com");
+            session.Below("type", "Email ID: *", "kiran@example.in");
             session.Below("type", "Aadhaar Number:", "1234x");
             session.Do("tap", "[Next]");
             Alert(session, "Invalid Aadhaar Number");
@@ -123,6 +123,30 @@ namespace sydeNo.Mobile.Tests
             Alert(session, "Shop Image Uploaded Successfully!");
             session.Do("tap", "[Next]");
             Alert(session, "Please fill all Mandatory Fields (*) in Address Page");
+        }
+
+        [Fact]
+        public void AFailedUploadIsNotReportedAsDone()
+        {
+            using var session = SignUp();
+            session.Do("tap", "[Select Shop Image]");
+            session.Answer("Upload From Gallery");
+            session.WaitGone("[Upload] (disabled)");
+            session.Server.StopAsync().Wait();
+            session.Do("tap", "[Upload]");
+            Alert(session, "Sorry. We're experiencing some difficulties. Please try again later. 😊");
+            session.Settle();
+            Assert.DoesNotContain("Uploaded Successfully!", session.Screen);
+            Assert.DoesNotContain("[Upload] (disabled)", session.Screen);
+
+            var gst = new sydeNo.Mobile.Views.Auth.SignupShopGstDetailsPage(new ViewModels.SignUpViewModel());
+            session.Phone.Loop.Invoke(() => session.Phone.App.MainPage.Navigation.PushAsync(gst));
+            session.WaitFor("== GST Details ==");
+            session.Do("tap", "[Upload GST Image]");
+            session.Answer("Take Photo");
+            Alert(session, "Sorry. We're experiencing some difficulties. Please try again later. 😊");
+            session.Settle();
+            Assert.DoesNotContain("Uploaded Successfully!", session.Screen);
         }
 
         [Fact]

@@ -79,7 +79,8 @@ namespace sydeNo.Mobile.Services
             content.Add(new StreamContent(mediaFile.GetStream()), "\"file\"", "\"" + mediaFile.Path + "\"");
 
             var res = new HttpResponseMessage();
-            res = await _httpClient.PostAsync("api/Auth/UploadShopImages", content);
+            using (content)
+                res = await _httpClient.PostAsync("api/Auth/UploadShopImages", content);
 
             if (res.IsSuccessStatusCode)
             {

@@ -27,6 +27,7 @@ namespace sydeNo.Mobile.Views
             if (NewItemViewModel.CatalogImagesList == null)
             {
                 await DisplayAlert("Alert!", "No Images Found!", "Ok");
+                return;
             }
 
             var _item = (MyQuantityItemsModel)((Button)sender).BindingContext;

@@ -86,9 +86,9 @@ namespace sydeNo.Mobile.Views
             _ = Task.FromResult(orderViewModel.GetCurrentOrdersLimited());
         }
 
-        private void CurrentOrders_Refreshing(object sender, EventArgs e)
+        private async void CurrentOrders_Refreshing(object sender, EventArgs e)
         {
-            _ = Task.FromResult(orderViewModel.GetCurrentOrdersLimited());
+            await orderViewModel.GetCurrentOrdersLimited();
             CurrentOrders.EndRefresh();
         }
 
@@ -121,9 +121,9 @@ namespace sydeNo.Mobile.Views
             _ = Task.FromResult(orderViewModel.GetPastOrdersLimitedDto());
         }
 
-        private void PastOrders_Refreshing(object sender, EventArgs e)
+        private async void PastOrders_Refreshing(object sender, EventArgs e)
         {
-            _ = Task.FromResult(orderViewModel.GetPastOrdersLimitedDto());
+            await orderViewModel.GetPastOrdersLimitedDto();
             PastOrders.EndRefresh();
         }
 

@@ -39,6 +39,7 @@ namespace sydeNo.Mobile.Views
 					Application.Current.MainPage = new NavigationPage (new InternetCheckPage ());
 				}
 			} catch (Exception) {
+				DisplayAlert ("Alert!", "Sorry. We're experiencing some difficulties. Please try again later. 😊", "Ok");
 			}
 
 		}

@@ -26,6 +26,8 @@ namespace sydeNo.Mobile.Views
         void QuantityList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             var item = e.SelectedItem as Models.QuantityList;
+            if (item == null)
+                return;
             foreach (var myQuantityItemsModel in newItemViewModel.MyQuantityItemsModels)
             {
                 if (myQuantityItemsModel.TempId == MyQuantityItemsModel.TempId)

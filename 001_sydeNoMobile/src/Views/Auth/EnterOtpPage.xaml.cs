@@ -78,7 +78,7 @@ namespace sydeNo.Mobile.Views.Auth
             }
             catch (Exception)
             {
-                return;
+                await DisplayAlert("Alert!", "Sorry. We're experiencing some difficulties. Please try again later. 😊", "Ok");
             }
             finally
             {

@@ -51,7 +51,7 @@ namespace sydeNo.Mobile.Views.Auth
                     return;
                 }
 
-                Regex validateEmailRegex = new Regex("^([a-zA-Z0-9_\\-\\.]+)@([a-zA-Z0-9_\\-\\.]+)\\.([a-zA-Z]{3,5})$");
+                Regex validateEmailRegex = new Regex("^([a-zA-Z0-9_\\-\\.]+)@([a-zA-Z0-9_\\-\\.]+)\\.([a-zA-Z]{2,5})$");
 
                 if (_signUpViewModel.EmailId.Length > 0 && !validateEmailRegex.IsMatch(_signUpViewModel.EmailId))
                 {
@@ -122,7 +122,7 @@ namespace sydeNo.Mobile.Views.Auth
             }
             catch (Exception)
             {
-
+                await DisplayAlert("Alert!", "Sorry. We're experiencing some difficulties. Please try again later. 😊", "Ok");
             }
         }
 
@@ -209,10 +209,9 @@ namespace sydeNo.Mobile.Views.Auth
             {
                 _signUpViewModel.StoreImageUrl = blobDataDto.BlobUrl;
                 _signUpViewModel.StoreImageBlobName = blobDataDto.BlobName;
+                await DisplayAlert("Alert!", "Shop Image Uploaded Successfully!", "Ok");
+                BtnUpload.IsEnabled = false;
             }
-
-            await DisplayAlert("Alert!", "Shop Image Uploaded Successfully!", "Ok");
-            BtnUpload.IsEnabled = false;
         }
 
         private void Files_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

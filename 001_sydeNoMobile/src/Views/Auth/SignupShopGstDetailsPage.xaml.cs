@@ -121,8 +121,8 @@ namespace sydeNo.Mobile.Views.Auth
                 // earlier values stay.
                 _signUpViewModel.GstFileUrl = response.BlobUrl;
                 _signUpViewModel.GstFileBlobName = response.BlobName;
+                await DisplayAlert("Alert!", "GST File Uploaded Successfully!", "Ok");
             }
-            await DisplayAlert("Alert!", "GST File Uploaded Successfully!", "Ok");
         }
 
 
