@@ -23,6 +23,13 @@ namespace sydeNo.Mobile.Tests
             return session;
         }
 
+        static void PickShopImage(Session session)
+        {
+            session.Do("tap", "[Select Shop Image]");
+            session.Answer("Upload From Gallery");
+            session.WaitGone("[Upload] (disabled)");
+        }
+
         static void FillShopDetails(Session session)
         {
             session.Below("type", "Shop Name: *", "New Mart");
@@ -38,9 +45,7 @@ namespace sydeNo.Mobile.Tests
         public void SignUpRegistersTheShopAndItsKeeperCanSignIn()
         {
             using var session = SignUp();
-            session.Do("tap", "[Select Shop Image]");
-            session.Answer("Upload From Gallery");
-            session.WaitGone("[Upload] (disabled)");
+            PickShopImage(session);
             session.Do("tap", "[Upload]");
             Alert(session, "Shop Image Uploaded Successfully!");
             FillShopDetails(session);
@@ -116,9 +121,7 @@ namespace sydeNo.Mobile.Tests
             session.Below("type", "Aadhaar Number:", "");
             session.Do("tap", "[Next]");
             Alert(session, "Please Upload Shop Image!");
-            session.Do("tap", "[Select Shop Image]");
-            session.Answer("Upload From Gallery");
-            session.WaitGone("[Upload] (disabled)");
+            PickShopImage(session);
             session.Do("tap", "[Upload]");
             Alert(session, "Shop Image Uploaded Successfully!");
             session.Do("tap", "[Next]");
@@ -129,9 +132,7 @@ namespace sydeNo.Mobile.Tests
         public void AFailedUploadIsNotReportedAsDone()
         {
             using var session = SignUp();
-            session.Do("tap", "[Select Shop Image]");
-            session.Answer("Upload From Gallery");
-            session.WaitGone("[Upload] (disabled)");
+            PickShopImage(session);
             session.Server.StopAsync().Wait();
             session.Do("tap", "[Upload]");
             Alert(session, "Sorry. We're experiencing some difficulties. Please try again later. 😊");
