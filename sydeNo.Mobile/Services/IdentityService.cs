@@ -39,8 +39,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
@@ -61,8 +61,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
@@ -78,7 +78,7 @@ namespace sydeNo.Mobile.Services
             var content = new MultipartFormDataContent();
             content.Add(new StreamContent(mediaFile.GetStream()), "\"file\"", "\"" + mediaFile.Path + "\"");
 
-            var res = new HttpResponseMessage();
+            HttpResponseMessage res;
             using (content)
                 res = await _httpClient.PostAsync("api/Auth/UploadShopImages", content);
 
@@ -88,8 +88,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
@@ -110,8 +110,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
@@ -129,8 +129,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
@@ -151,8 +151,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
@@ -163,16 +163,16 @@ namespace sydeNo.Mobile.Services
         public async Task<string> GetShopImageUrl(long StoreId)
         {
             _httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("API_BASE_URL") ?? "https://identity-api.example/");
-            var content = await _httpClient.GetAsync("api/Auth/GetStoreImageUrlByStoreId?StoreId=" + StoreId);
+            var res = await _httpClient.GetAsync("api/Auth/GetStoreImageUrlByStoreId?StoreId=" + StoreId);
 
-            if (content.IsSuccessStatusCode)
+            if (res.IsSuccessStatusCode)
             {
-                return await content.Content.ReadAsStringAsync();
+                return await res.Content.ReadAsStringAsync();
             }
-            else if (content.StatusCode == HttpStatusCode.BadRequest)
+            else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(content.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {

@@ -31,8 +31,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
@@ -50,8 +50,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
@@ -69,8 +69,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
@@ -88,8 +88,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
@@ -108,8 +108,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
@@ -128,8 +128,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
@@ -149,8 +149,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
@@ -169,8 +169,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
@@ -189,8 +189,8 @@ namespace sydeNo.Mobile.Services
             }
             else if (res.StatusCode == HttpStatusCode.BadRequest)
             {
-                string rr = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
-                throw new System.ApplicationException(rr);
+                string errorMessage = new StreamReader(res.Content.ReadAsStreamAsync().Result).ReadToEnd();
+                throw new System.ApplicationException(errorMessage);
             }
             else
             {
