@@ -35,8 +35,8 @@ namespace sydeNo.Mobile
 
                     // The user record is kept as a JSON string under "UserData"; a missing key
                     // gives null and leads to phone-number sign-in.
-                    var check = Application.Current.Properties.ContainsKey("UserData") ? JsonConvert.DeserializeObject<UserData>((string)Application.Current.Properties["UserData"]) : null;
-                    if (check != null)
+                    var userData = Application.Current.Properties.ContainsKey("UserData") ? JsonConvert.DeserializeObject<UserData>((string)Application.Current.Properties["UserData"]) : null;
+                    if (userData != null)
                     {
                         MainPage = new NavigationPage(new MainPage());
                     }

@@ -51,14 +51,14 @@ namespace sydeNo.Mobile.ViewModels
             IsBusy = true;
             try
             {
-                var UserDet = await identityService.VerifyMobileAndOtp(otpDto);
+                var userData = await identityService.VerifyMobileAndOtp(otpDto);
 
-                if (!string.IsNullOrWhiteSpace(UserDet.PhoneNumber) && !string.IsNullOrWhiteSpace(UserDet.Token))
+                if (!string.IsNullOrWhiteSpace(userData.PhoneNumber) && !string.IsNullOrWhiteSpace(userData.Token))
                 {
-                    UserDet.IsLoggedIn = true;
+                    userData.IsLoggedIn = true;
 
                     // App instance has a Properties collection for your convenience
-                    Application.Current.Properties["UserData"] = JsonConvert.SerializeObject(UserDet);
+                    Application.Current.Properties["UserData"] = JsonConvert.SerializeObject(userData);
                     await Application.Current.SavePropertiesAsync();
                     Application.Current.MainPage = new NavigationPage(new MainPage());
                 }

@@ -1,4 +1,5 @@
 using sydeNo.Mobile.Models;
+using sydeNo.Mobile.Shared;
 using Newtonsoft.Json;
 using System;
 using System.Collections.ObjectModel;
@@ -16,7 +17,7 @@ namespace sydeNo.Mobile.ViewModels
     {
         public CurrentOrderDetailViewModel(String OrderNumber)
         {
-            var result = Task.FromResult<Task>(GetCurrentOrderByOrderNumber(OrderNumber));
+            Task.FromResult(GetCurrentOrderByOrderNumber(OrderNumber));
         }
 
         #region "UI control properties"
@@ -31,7 +32,7 @@ namespace sydeNo.Mobile.ViewModels
             }
         }
 
-        public String GenericBtnColor { get; } = "#39CBB1";
+        public String GenericBtnColor { get; } = ColorSettings.ButtonEnable;
 
         private bool _isgenericBtnEnabled;
         public bool IsgenericBtnEnabled

@@ -16,7 +16,7 @@ namespace sydeNo.Mobile.ViewModels
     public class NewItemViewModel : BaseViewModel
     {
         // The height of one variant in the variants list
-        private const int VariantHeight = 344;
+        public const int VariantHeight = 344;
 
         public string Id { get; set; }
         public string SubmitBtnName { get; set; }

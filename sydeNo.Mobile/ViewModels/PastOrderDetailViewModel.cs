@@ -13,7 +13,7 @@ namespace sydeNo.Mobile.ViewModels
         }
         public PastOrderDetailViewModel(String OrderNumber)
         {
-            var result = Task.FromResult<Task>(GetPastOrderByOrderNumber(OrderNumber));
+            Task.FromResult(GetPastOrderByOrderNumber(OrderNumber));
         }
         #region "UI control properties"
         private bool _isPageVisible;

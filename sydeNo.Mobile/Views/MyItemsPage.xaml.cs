@@ -60,10 +60,10 @@ namespace sydeNo.Mobile.Views
                 var _item = e.SelectedItem as Catalog;
                 if (_item == null) { return; }
 
-                ObservableCollection<MyQuantityItemsModel> qdms = new ObservableCollection<MyQuantityItemsModel>();
+                ObservableCollection<MyQuantityItemsModel> myQuantityItemsModels = new ObservableCollection<MyQuantityItemsModel>();
                 foreach (QuantityItemsModel item in _item.QuantityItems)
                 {
-                    MyQuantityItemsModel qD = new MyQuantityItemsModel()
+                    MyQuantityItemsModel myQuantityItemsModel = new MyQuantityItemsModel()
                     {
                         TempId = Guid.NewGuid(),
                         Quantity = item.Quantity,
@@ -74,13 +74,13 @@ namespace sydeNo.Mobile.Views
                         IsAvailable = item.IsAvailable,
                         PictureUri = item.PictureUri
                     };
-                    qdms.Add(qD);
+                    myQuantityItemsModels.Add(myQuantityItemsModel);
                 }
                 var newItemViewModel = new NewItemViewModel()
                 {
                     Title = $"Edit {_item.Name}",
                     SubmitBtnName = "Update",
-                    QDListHeight = 344 * qdms.Count,
+                    QDListHeight = NewItemViewModel.VariantHeight * myQuantityItemsModels.Count,
                     Id = _item.Id,
                     ProductName = _item.Name,
                     Catagory = _item.Type,
@@ -88,7 +88,7 @@ namespace sydeNo.Mobile.Views
                     Description = _item.Description,
                     IsAvailable = _item.IsAvailable,
                     IsValid = _item.IsValid,
-                    MyQuantityItemsModels = qdms
+                    MyQuantityItemsModels = myQuantityItemsModels
                 };
 
                 CatalogList.SelectedItem = null;
@@ -106,7 +106,7 @@ namespace sydeNo.Mobile.Views
             if (_item == null) { return; }
             try
             {
-                var UpdatingCatalog = IsPageLoadedCompletly ? myItemsViewModel.UpdateMyCatalog(_item) : Task.FromResult(_item);
+                _ = IsPageLoadedCompletly ? myItemsViewModel.UpdateMyCatalog(_item) : Task.FromResult(_item);
             }
             catch (Exception)
             {

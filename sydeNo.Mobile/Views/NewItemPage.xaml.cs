@@ -30,9 +30,9 @@ namespace sydeNo.Mobile.Views
         {
             try
             {
-                var send = sender as Button;
-                var sendObj = send.CommandParameter as MyQuantityItemsModel;
-                await Navigation.PushAsync(new SelectQuantity(newItemViewModel, sendObj));
+                var button = sender as Button;
+                var myQuantityItemsModel = button.CommandParameter as MyQuantityItemsModel;
+                await Navigation.PushAsync(new SelectQuantity(newItemViewModel, myQuantityItemsModel));
             }
             catch (Exception ex)
             {
@@ -49,12 +49,12 @@ namespace sydeNo.Mobile.Views
         {
             try
             {
-                var send = sender as Button;
-                var sendObj = send.CommandParameter as MyQuantityItemsModel;
+                var button = sender as Button;
+                var myQuantityItemsModel = button.CommandParameter as MyQuantityItemsModel;
 
-                if (sendObj != null)
+                if (myQuantityItemsModel != null)
                 {
-                    newItemViewModel.DeleteNewVariant(sendObj);
+                    newItemViewModel.DeleteNewVariant(myQuantityItemsModel);
                 }
             }
             catch (Exception ex)

@@ -46,10 +46,10 @@ namespace sydeNo.Mobile.Views.Auth
             BtnLogin.IsEnabled = false;
             if (TxtMobileNumber.Text.Length == 10)
             {
-                OtpDto obj = new OtpDto();
-                obj.PhoneNumber = TxtMobileNumber.Text;
+                OtpDto otpDto = new OtpDto();
+                otpDto.PhoneNumber = TxtMobileNumber.Text;
                 CommonServices.ListenToSmsRetriever();
-                await this.authViewModel.VerifyMobile(obj, true);
+                await this.authViewModel.VerifyMobile(otpDto, true);
             }
 
             BtnLogin.IsEnabled = true;

@@ -226,10 +226,8 @@ namespace sydeNo.Mobile.Views.Auth
             }
 
             BtnUpload.IsEnabled = true;
-            var index = (MediaFile)e.NewItems[0];
-            var image = new Image();
-            image.Source = ImageSource.FromStream(index.GetStream);
-            ShopImage.Source = image.Source;
+            var file = (MediaFile)e.NewItems[0];
+            ShopImage.Source = ImageSource.FromStream(file.GetStream);
         }
     }
 }
