@@ -232,11 +232,11 @@ namespace sydeNo.Mobile.ViewModels
                     }
                 }
             }
-            catch (ApplicationException app)
+            catch (ApplicationException aex)
             {
-                if (!String.IsNullOrWhiteSpace(app.Message))
+                if (!String.IsNullOrWhiteSpace(aex.Message))
                 {
-                    await App.Current.MainPage.DisplayAlert("Alert!", app.Message, "Ok");
+                    await App.Current.MainPage.DisplayAlert("Alert!", aex.Message, "Ok");
                     return;
                 }
                 else
